@@ -55,7 +55,7 @@ namespace DalroFen.Controls
                 // Row i starts at i * 80 minus the scroll offset. With an offset of 100, the
                 // fourth row (i = 3) starts at y = 140. The selection is compared by reference,
                 // not by file name.
-                picture.Draw(new Rectangle(Left, i * 80 - AdjustBy, Width, i * 80 + 80 - AdjustBy),
+                picture.Draw(new Rectangle(Left, i * 80 - AdjustBy, Width, 80),
                     e.Graphics, (object)selection == (object)picture);
 
             }

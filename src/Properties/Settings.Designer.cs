@@ -12,5 +12,14 @@ namespace DalroFen.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8731/ads.txt")]
+        public string AdFileUrl {
+            get {
+                return ((string)(this["AdFileUrl"]));
+            }
+        }
     }
 }
