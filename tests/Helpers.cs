@@ -56,13 +56,12 @@ namespace DalroFen.Tests
         }
 
         /// <summary>
-        /// Presses the dialog's "Process Pictures" (OK) button once it is shown, after change.
+        /// Presses the dialog's "Process Pictures" (OK) button once it is shown.
         /// </summary>
-        public static void PressOkWhenShown(ShrinkSelectionForm form, Action<ShrinkSelectionForm> change)
+        public static void PressOkWhenShown(ShrinkSelectionForm form)
         {
             form.Shown += delegate
             {
-                change(form);
                 Find<Button>(form, "button2").PerformClick();
             };
         }

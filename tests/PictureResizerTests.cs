@@ -19,7 +19,7 @@ namespace DalroFen.Tests
             using (ShrinkSelectionForm form = new ShrinkSelectionForm())
             {
                 form.sourceFilenames = files;
-                Helpers.PressOkWhenShown(form, f => { });
+                Helpers.PressOkWhenShown(form);
                 form.ShowDialog();
                 return PictureResizer.Shrink(form);
             }

@@ -13,7 +13,7 @@ namespace DalroFen.Tests
             Helpers.SetDialogSettings(Dimension.HEIGHT, 320, 55, folder);
             using (ShrinkSelectionForm form = new ShrinkSelectionForm())
             {
-                Helpers.PressOkWhenShown(form, f => { });
+                Helpers.PressOkWhenShown(form);
 
                 Assert.Equal(DialogResult.OK, form.ShowDialog());
                 Assert.True(Helpers.Find<RadioButton>(form, "heightRadio").Checked);
