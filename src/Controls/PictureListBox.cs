@@ -83,8 +83,9 @@ namespace DalroFen.Controls
                 // The two Height terms cancel, so Maximum is items.Count * 80, the full height of
                 // all rows.
                 vScrollBar1.Maximum = (int)(items.Count * 80 - ClientRectangle.Height) + ClientRectangle.Height;
-                // With no items, Maximum is 0 and the method returns here, before CountChanged is
-                // raised.
+                if (CountChanged != null)
+                    CountChanged(this, items.Count);
+                // With no items, Maximum is 0 and the method returns here.
                 if (vScrollBar1.Maximum <= 0)
                     return;
                 // One page scrolls all the whole rows that fit, less one. A control 400 pixels
@@ -95,8 +96,6 @@ namespace DalroFen.Controls
                     vScrollBar1.Enabled = false;
                 else
                     vScrollBar1.Enabled = true;
-                if (CountChanged != null)
-                    CountChanged(this, items.Count);
             }    
         }
 

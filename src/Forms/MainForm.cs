@@ -117,8 +117,6 @@ namespace DalroFen.Forms
         private void clearButton_Click(object sender, EventArgs e)
         {
             pictureListBox.Clear();
-            // Clear raises no CountChanged for an empty list.
-            pictureListBox_CountChanged(pictureListBox, pictureListBox.Count());
         }
 
         private void pictureListBox_DragEnter(object sender, DragEventArgs e)
