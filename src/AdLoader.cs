@@ -75,10 +75,13 @@ namespace DalroFen
                 HttpWebRequest RQ = (HttpWebRequest)HttpWebRequest.Create(url);
                 HttpWebResponse ret = (HttpWebResponse)RQ.GetResponse();
                 Stream image = ret.GetResponseStream();
-                Image im = Image.FromStream(image);
+                // Copied first: the response is closed before decoding, and the image keeps
+                // reading from the copy for as long as it lives.
+                MemoryStream copy = new MemoryStream();
+                image.CopyTo(copy);
                 image.Close();
                 ret.Close();
-                return im;
+                return Image.FromStream(copy);
             }
             catch (Exception)
             {
@@ -115,6 +118,8 @@ namespace DalroFen
                     }
                 }
                 while (count > 0); // any more data to read?
+                stream.Close();
+                ret.Close();
                 // "a.png\r\nHi\r\n" gives ["a.png", "Hi", ""], because the trailing newline adds
                 // an empty entry.
                 String[] txt = sb.ToString().Split('\n');

@@ -22,15 +22,18 @@ namespace DalroFen.Tests
             }
         }
 
-        [Fact]
-        public void LoadsBothImagesAndTextsFromTheAdFile()
+        /// <summary>
+        /// Serves each request on a free loopback port with the body that answer gives for the
+        /// server's address and the request path.
+        /// </summary>
+        static HttpListener Serve(Func<string, string, byte[]> answer, out string url)
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
-            string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            string address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
             probe.Stop();
             HttpListener server = new HttpListener();
-            server.Prefixes.Add(url);
+            server.Prefixes.Add(address);
             server.Start();
             Thread serving = new Thread(delegate ()
             {
@@ -39,10 +42,7 @@ namespace DalroFen.Tests
                     while (true)
                     {
                         HttpListenerContext context = server.GetContext();
-                        string path = context.Request.Url.AbsolutePath;
-                        byte[] body = path == "/ads.txt"
-                            ? Encoding.ASCII.GetBytes(url + "one.png\r\nFirst ad\r\n" + url + "two.png\r\nSecond ad\r\n")
-                            : Png(path == "/one.png" ? 10 : 20, 5);
+                        byte[] body = answer(address, context.Request.Url.AbsolutePath);
                         context.Response.OutputStream.Write(body, 0, body.Length);
                         context.Response.Close();
                     }
@@ -54,12 +54,28 @@ namespace DalroFen.Tests
             });
             serving.IsBackground = true;
             serving.Start();
+            url = address;
+            return server;
+        }
+
+        static void WaitUntil(Func<bool> condition)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!condition() && DateTime.Now < end)
+                Thread.Sleep(10);
+        }
+
+        [Fact]
+        public void LoadsBothImagesAndTextsFromTheAdFile()
+        {
+            string url;
+            HttpListener server = Serve((address, path) => path == "/ads.txt"
+                ? Encoding.ASCII.GetBytes(address + "one.png\r\nFirst ad\r\n" + address + "two.png\r\nSecond ad\r\n")
+                : Png(path == "/one.png" ? 10 : 20, 5), out url);
 
             AdLoader loader = new AdLoader();
             loader.StartLoading(url + "ads.txt");
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!loader.adsLoaded && DateTime.Now < end)
-                Thread.Sleep(10);
+            WaitUntil(() => loader.adsLoaded);
             loader.StopLoading();
             server.Stop();
 
@@ -68,6 +84,26 @@ namespace DalroFen.Tests
             Assert.Equal("Second ad", loader.ad2text);
             Assert.Equal(10, loader.ad1image.Width);
             Assert.Equal(20, loader.ad2image.Width);
+        }
+
+        [Fact]
+        public void KeepsAskingWhileTheAdFileHoldsNoAds()
+        {
+            int asked = 0;
+            string url;
+            HttpListener server = Serve((address, path) =>
+            {
+                Interlocked.Increment(ref asked);
+                return new byte[0];
+            }, out url);
+
+            AdLoader loader = new AdLoader();
+            loader.StartLoading(url + "ads.txt");
+            WaitUntil(() => asked >= 10);
+            loader.StopLoading();
+            server.Stop();
+
+            Assert.True(asked >= 10);
         }
     }
 }

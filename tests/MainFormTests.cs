@@ -64,16 +64,22 @@ namespace DalroFen.Tests
         }
 
         [Fact]
-        public void ClearEmptiesTheListAndTheCount()
+        public void ListShrinksWithTheWindowAndClearEmptiesTheListCountAndScrollBar()
         {
             string file = Helpers.SavePicture(Helpers.NewFolder(), "a.png", 40, 30, ImageFormat.Png);
             MainForm form = ShowMainForm();
             LoadAndWait(form, new string[] { file });
+            PictureListBox list = Helpers.Find<PictureListBox>(form, "pictureListBox");
+            Assert.True(Helpers.Find<VScrollBar>(list, "vScrollBar1").Enabled);
 
+            // Leaves the list less than one row high.
+            form.Height = 200;
             Helpers.Find<Button>(form, "clearButton").PerformClick();
 
-            Assert.Equal(0, Helpers.Find<PictureListBox>(form, "pictureListBox").Count());
+            Assert.True(list.Height < 80);
+            Assert.Equal(0, list.Count());
             Assert.Equal("0 pictures", Helpers.Find<Label>(form, "statusLabel").Text);
+            Assert.False(Helpers.Find<VScrollBar>(list, "vScrollBar1").Enabled);
             form.Close();
         }
 

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Windows.Forms;
 using DalroFen.Forms;
 using Xunit;
@@ -21,6 +24,48 @@ namespace DalroFen.Tests
                 Assert.Equal(320, form.GetTargetSize());
                 Assert.Equal(55, form.GetQuality());
                 Assert.Equal(folder, form.GetTargetPath());
+            }
+        }
+
+        [Fact]
+        public void StaysOpenWithAnErrorForALengthOutOfRangeAndAFolderThatCannotBeMade()
+        {
+            // No folder can be made under a file.
+            string file = Helpers.SavePicture(Helpers.NewFolder(), "a.png", 4, 4, ImageFormat.Png);
+            Helpers.SetDialogSettings(Dimension.WIDTH, 320, 55, Path.Combine(file, "out"));
+            List<string> answered = new List<string>();
+            Timer timer = new Timer();
+            timer.Interval = 50;
+            timer.Tick += delegate
+            {
+                // Answers each message box: "Yes" to the folder prompt, "OK" to an error.
+                foreach (Form open in Application.OpenForms)
+                {
+                    foreach (Control button in open.Controls)
+                    {
+                        if (button.Text == "Yes" || button.Text == "OK")
+                        {
+                            answered.Add(open.Text);
+                            ((Button)button).PerformClick();
+                            return;
+                        }
+                    }
+                }
+            };
+            using (ShrinkSelectionForm form = new ShrinkSelectionForm())
+            {
+                form.Show();
+                timer.Start();
+                foreach (string length in new string[] { "99999999999", "320" })
+                {
+                    Helpers.Find<TextBox>(form, "lengthInPixels").Text = length;
+                    // What the OK button does, outside a modal loop.
+                    form.DialogResult = DialogResult.OK;
+                    form.Close();
+                    Assert.True(form.Visible);
+                }
+                timer.Stop();
+                Assert.Equal(new string[] { "", "Folder creation", "" }, answered);
             }
         }
 

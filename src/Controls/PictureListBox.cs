@@ -38,8 +38,8 @@ namespace DalroFen.Controls
             this.SetStyle(ControlStyles.SupportsTransparentBackColor, true);
             DoubleBuffered = true;
             Stream s = GetType().Assembly.GetManifestResourceStream("DalroFen.Resources.shadows.png");
+            // The stream stays open: the image reads from it for as long as it lives.
             shadows = Image.FromStream(s);
-            s.Close();
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -85,12 +85,16 @@ namespace DalroFen.Controls
                 vScrollBar1.Maximum = (int)(items.Count * 80 - ClientRectangle.Height) + ClientRectangle.Height;
                 if (CountChanged != null)
                     CountChanged(this, items.Count);
-                // With no items, Maximum is 0 and the method returns here.
+                // With no items, Maximum is 0: the scroll bar is disabled and the method returns
+                // here.
                 if (vScrollBar1.Maximum <= 0)
+                {
+                    vScrollBar1.Enabled = false;
                     return;
+                }
                 // One page scrolls all the whole rows that fit, less one. A control 400 pixels
-                // high gives 80 * (5 - 1) = 320.
-                vScrollBar1.LargeChange = 80 * (ClientRectangle.Height / 80 - 1);
+                // high gives 80 * (5 - 1) = 320; one less than 160 pixels high gives 0.
+                vScrollBar1.LargeChange = 80 * Math.Max(ClientRectangle.Height / 80 - 1, 0);
                 vScrollBar1.SmallChange = 80;
                 if (vScrollBar1.Maximum < 0)
                     vScrollBar1.Enabled = false;

@@ -384,6 +384,10 @@ namespace DalroFen.Forms {
                 MessageBox.Show("Error: Entered length is not a valid integer number.");
 				e.Cancel = true;
 				return;
+			} catch (OverflowException) {
+                MessageBox.Show("Error: Entered length is not a valid integer number.");
+				e.Cancel = true;
+				return;
 			}
 			if (!System.IO.Directory.Exists(saveFolder.Text)) {
                 // Declining the prompt keeps the dialog open. No folder is created unless the user
@@ -391,7 +395,7 @@ namespace DalroFen.Forms {
                 if (MessageBox.Show("Folder " + saveFolder.Text + " does not exist. Do you want to create it", "Folder creation", MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes) {
 					try {
 						System.IO.Directory.CreateDirectory(saveFolder.Text);
-					} catch (NotSupportedException) {
+					} catch (Exception) {
                         MessageBox.Show("Error: Directory name " + saveFolder.Text + " is invalid.");
 						e.Cancel = true;
 					}
@@ -409,8 +413,8 @@ namespace DalroFen.Forms {
                 // GetManifestResourceStream returns null when the name matches no embedded
                 // resource, so this name must follow the image file's namespace and folder.
                 Stream stream = GetType().Assembly.GetManifestResourceStream("DalroFen.Resources.width_or_height.png");
+                // The stream stays open: the image reads from it for as long as it lives.
                 resizeDimension.Image = Image.FromStream(stream);
-                stream.Close();
             }
 		}
 		void widthRadio_CheckedChanged(object sender, System.EventArgs e) {
@@ -418,7 +422,6 @@ namespace DalroFen.Forms {
 				dimensionLabel.Text = "Width";
                 Stream stream = GetType().Assembly.GetManifestResourceStream("DalroFen.Resources.width.png");
                 resizeDimension.Image = Image.FromStream(stream);
-                stream.Close();
             }
 		}
 		void heightRadio_CheckedChanged(object sender, System.EventArgs e) {
@@ -426,7 +429,6 @@ namespace DalroFen.Forms {
 				dimensionLabel.Text = "Height";
                 Stream stream = GetType().Assembly.GetManifestResourceStream("DalroFen.Resources.height.png");
                 resizeDimension.Image = Image.FromStream(stream);
-                stream.Close();
             }
 		}
         void dimensionLabel_Click(object sender, EventArgs e)

@@ -109,6 +109,8 @@ namespace DalroFen.Pictures
             }
             // Holds the full image size, for example "1600 x 1200 pixels".
             this.size = picture.Width.ToString() + " x " + picture.Height.ToString() + " pixels";
+            // Only the thumbnail is kept; the full image and its file are released.
+            picture.Dispose();
             loaded = true;
         
             // Update!
@@ -184,7 +186,9 @@ namespace DalroFen.Pictures
             {
                 gfx.DrawImage(thumb, area.Left + 2 + 5, area.Top + 2 + 5, thumb.Width, thumb.Height);
             }
-            font = new Font(font, FontStyle.Bold);
+            // Made bold once; later draws reuse it.
+            if (!font.Bold)
+                font = new Font(font, FontStyle.Bold);
             // The text is drawn first at a 3-pixel offset in a faint brush as a drop shadow, then
             // in solid colour on top. Lines are spaced 1.5 font heights apart.
             gfx.DrawString(file, font, dircol, area.Left + 88, area.Top + 8);
@@ -194,6 +198,8 @@ namespace DalroFen.Pictures
             gfx.DrawString(file, font, Brushes.Black, area.Left + 85, area.Top + 5);
             gfx.DrawString(path, font, Brushes.DarkGray, area.Left + 85, area.Top + 5 + font.Height * 1.5f);
             gfx.DrawString(size, font, Brushes.DarkGray, area.Left + 85, area.Top + 5 + font.Height * 3f);
+            shadowb.Dispose();
+            dircol.Dispose();
         }
     }
 }

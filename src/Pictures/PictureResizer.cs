@@ -51,7 +51,9 @@ namespace DalroFen.Pictures
         /// </summary>
         protected void Resize(string filename, Dimension dimension, int length, int quality)
         {
-            using (Image picture = Image.FromFile(filename))
+            // Read from a copy, so the file is free to be written over when the save folder
+            // is the picture's own.
+            using (Image picture = Image.FromStream(new MemoryStream(File.ReadAllBytes(filename))))
             {
                 float s;
                 if (dimension == Dimension.WIDTH || (dimension == Dimension.WIDTH_OR_HEIGHT && picture.Width > picture.Height))
