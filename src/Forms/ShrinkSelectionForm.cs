@@ -380,11 +380,7 @@ namespace DalroFen.Forms {
 					e.Cancel = true;
 					return;
 				}
-			} catch (FormatException) {
-                MessageBox.Show("Error: Entered length is not a valid integer number.");
-				e.Cancel = true;
-				return;
-			} catch (OverflowException) {
+			} catch (Exception ex) when (ex is FormatException || ex is OverflowException) {
                 MessageBox.Show("Error: Entered length is not a valid integer number.");
 				e.Cancel = true;
 				return;
