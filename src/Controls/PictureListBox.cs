@@ -131,7 +131,7 @@ namespace DalroFen.Controls
             Invalidate();
         }
 
-        private void PictureListBox2_Resize(object sender, EventArgs e)
+        private void PictureListBox_Resize(object sender, EventArgs e)
         {
             ChangeScrollerValues();
             Invalidate();
@@ -171,7 +171,7 @@ namespace DalroFen.Controls
             return items.Count;
         }
 
-        private void PictureListBox2_MouseClick(object sender, MouseEventArgs e)
+        private void PictureListBox_MouseClick(object sender, MouseEventArgs e)
         {
 
             int AdjustBy = 0;
@@ -218,14 +218,14 @@ namespace DalroFen.Controls
             this.vScrollBar1.Value = 40;
             this.vScrollBar1.Scroll += new System.Windows.Forms.ScrollEventHandler(this.vScrollBar1_Scroll);
             // 
-            // PictureListBox2
+            // PictureListBox
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.vScrollBar1);
-            this.Name = "PictureListBox2";
-            this.MouseClick += new System.Windows.Forms.MouseEventHandler(this.PictureListBox2_MouseClick);
-            this.Resize += new System.EventHandler(this.PictureListBox2_Resize);
+            this.Name = "PictureListBox";
+            this.MouseClick += new System.Windows.Forms.MouseEventHandler(this.PictureListBox_MouseClick);
+            this.Resize += new System.EventHandler(this.PictureListBox_Resize);
             this.ResumeLayout(false);
 
         }
