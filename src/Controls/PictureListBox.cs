@@ -56,7 +56,7 @@ namespace DalroFen.Controls
                 // fourth row (i = 3) starts at y = 140. The selection is compared by reference,
                 // not by file name.
                 picture.Draw(new Rectangle(Left, i * 80 - AdjustBy, Width, 80),
-                    e.Graphics, (object)selection == (object)picture);
+                    e.Graphics, selection == picture);
 
             }
 
@@ -80,9 +80,8 @@ namespace DalroFen.Controls
             lock (thisLock)
             {
                 vScrollBar1.Minimum = 0;
-                // The two Height terms cancel, so Maximum is items.Count * 80, the full height of
-                // all rows.
-                vScrollBar1.Maximum = (int)(items.Count * 80 - ClientRectangle.Height) + ClientRectangle.Height;
+                // Maximum is the full height of all rows.
+                vScrollBar1.Maximum = items.Count * 80;
                 if (CountChanged != null)
                     CountChanged(this, items.Count);
                 // With no items, Maximum is 0: the scroll bar is disabled and the method returns
