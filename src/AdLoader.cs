@@ -72,15 +72,15 @@ namespace DalroFen
         {
             try
             {
-                HttpWebRequest RQ = (HttpWebRequest)HttpWebRequest.Create(url);
-                HttpWebResponse ret = (HttpWebResponse)RQ.GetResponse();
-                Stream image = ret.GetResponseStream();
+                HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(url);
+                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                Stream stream = response.GetResponseStream();
                 // Copied first: the response is closed before decoding, and the image keeps
                 // reading from the copy for as long as it lives.
                 MemoryStream copy = new MemoryStream();
-                image.CopyTo(copy);
-                image.Close();
-                ret.Close();
+                stream.CopyTo(copy);
+                stream.Close();
+                response.Close();
                 return Image.FromStream(copy);
             }
             catch (Exception)
@@ -94,12 +94,11 @@ namespace DalroFen
         {
             try
             {
-                HttpWebRequest RQ = (HttpWebRequest)HttpWebRequest.Create(url);
-                HttpWebResponse ret = (HttpWebResponse)RQ.GetResponse();
-                Stream stream = ret.GetResponseStream();
+                HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(url);
+                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                Stream stream = response.GetResponseStream();
                 StringBuilder sb = new StringBuilder();
                 byte[] buf = new byte[8192];
-                String tempString = null;
                 int count = 0;
 
                 // Reads until Read returns zero at end of stream.
@@ -110,16 +109,13 @@ namespace DalroFen
                     // make sure we read some data
                     if (count != 0)
                     {
-                        // translate from bytes to ASCII text
-                        tempString = Encoding.ASCII.GetString(buf, 0, count);
-
-                        // continue building the string
-                        sb.Append(tempString);
+                        // translate from bytes to ASCII text and continue building the string
+                        sb.Append(Encoding.ASCII.GetString(buf, 0, count));
                     }
                 }
                 while (count > 0); // any more data to read?
                 stream.Close();
-                ret.Close();
+                response.Close();
                 // "a.png\r\nHi\r\n" gives ["a.png", "Hi", ""], because the trailing newline adds
                 // an empty entry.
                 String[] txt = sb.ToString().Split('\n');
