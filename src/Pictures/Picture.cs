@@ -84,21 +84,21 @@ namespace DalroFen.Pictures
             if( picture != null )
             {
                 int width, height;
-                float s;
+                float scale;
 
                 // Scales the longer side to 60 pixels, keeping the aspect ratio. For 1600 x 1200,
-                // s is 0.0375, giving a 60 x 45 thumbnail. A square image takes the height branch
+                // scale is 0.0375, giving a 60 x 45 thumbnail. A square image takes the height branch
                 // and becomes 60 x 60.
                 if( picture.Width > picture.Height )
                 {
-                    s = 60f / picture.Width;
+                    scale = 60f / picture.Width;
                 }
                 else
                 {
-                    s = 60f / picture.Height;
+                    scale = 60f / picture.Height;
                 }
-                width = (int)Math.Round(picture.Width * s);
-                height = (int)Math.Round(picture.Height * s);
+                width = (int)Math.Round(picture.Width * scale);
+                height = (int)Math.Round(picture.Height * scale);
 
                 thumb = picture.GetThumbnailImage(width, height, null, IntPtr.Zero);
             }
@@ -133,7 +133,7 @@ namespace DalroFen.Pictures
         public void Draw(Rectangle area, Graphics gfx, bool selected)
         {
             Rectangle shadow;
-            Brush shadowb = new SolidBrush(Color.FromArgb(5, 0, 0, 0));
+            Brush shadowBrush = new SolidBrush(Color.FromArgb(5, 0, 0, 0));
             int i;
 
             if (selected)
@@ -150,7 +150,7 @@ namespace DalroFen.Pictures
             shadow = new Rectangle(area.Left, area.Top, 5, area.Height);
             for (i = 0; i < 5; i++)
             {
-                gfx.FillRectangle(shadowb, shadow);
+                gfx.FillRectangle(shadowBrush, shadow);
                 shadow.Width -= 1;
             }
 
@@ -161,7 +161,7 @@ namespace DalroFen.Pictures
                 shadow = new Rectangle(area.Left + 5, area.Top, area.Width, 5);
                 for (i = 0; i < 5; i++)
                 {
-                    gfx.FillRectangle(shadowb, shadow);
+                    gfx.FillRectangle(shadowBrush, shadow);
                     shadow.X -= 1;
                     shadow.Height -= 1;
                 }
@@ -172,7 +172,7 @@ namespace DalroFen.Pictures
                 shadow = new Rectangle(area.Left + 2 + 5 + 2, area.Top + 2 + 5 + 2, thumb.Width + 5, thumb.Height + 5);
                 for (i = 0; i < 5; i++)
                 {
-                    gfx.FillRectangle(shadowb, shadow);
+                    gfx.FillRectangle(shadowBrush, shadow);
                     shadow.X -= 1;
                     shadow.Y -= 1;
                     shadow.Width -= 1;
@@ -180,7 +180,7 @@ namespace DalroFen.Pictures
                 }
             }
 
-            Brush dircol = new SolidBrush(Color.FromArgb(20, 0, 0, 0));
+            Brush textShadowBrush = new SolidBrush(Color.FromArgb(20, 0, 0, 0));
 
             if (thumb != null)
             {
@@ -191,15 +191,15 @@ namespace DalroFen.Pictures
                 font = new Font(font, FontStyle.Bold);
             // The text is drawn first at a 3-pixel offset in a faint brush as a drop shadow, then
             // in solid colour on top. Lines are spaced 1.5 font heights apart.
-            gfx.DrawString(file, font, dircol, area.Left + 88, area.Top + 8);
-            gfx.DrawString(path, font, dircol, area.Left + 88, area.Top + 8 + font.Height * 1.5f);
-            gfx.DrawString(size, font, dircol, area.Left + 88, area.Top + 8 + font.Height * 3f);
+            gfx.DrawString(file, font, textShadowBrush, area.Left + 88, area.Top + 8);
+            gfx.DrawString(path, font, textShadowBrush, area.Left + 88, area.Top + 8 + font.Height * 1.5f);
+            gfx.DrawString(size, font, textShadowBrush, area.Left + 88, area.Top + 8 + font.Height * 3f);
 
             gfx.DrawString(file, font, Brushes.Black, area.Left + 85, area.Top + 5);
             gfx.DrawString(path, font, Brushes.DarkGray, area.Left + 85, area.Top + 5 + font.Height * 1.5f);
             gfx.DrawString(size, font, Brushes.DarkGray, area.Left + 85, area.Top + 5 + font.Height * 3f);
-            shadowb.Dispose();
-            dircol.Dispose();
+            shadowBrush.Dispose();
+            textShadowBrush.Dispose();
         }
     }
 }

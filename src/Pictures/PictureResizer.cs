@@ -55,17 +55,17 @@ namespace DalroFen.Pictures
             // is the picture's own.
             using (Image picture = Image.FromStream(new MemoryStream(File.ReadAllBytes(filename))))
             {
-                float s;
+                float scale;
                 if (dimension == Dimension.WIDTH || (dimension == Dimension.WIDTH_OR_HEIGHT && picture.Width > picture.Height))
                 {
-                    s = (float)length / picture.Width;
+                    scale = (float)length / picture.Width;
                 }
                 else
                 {
-                    s = (float)length / picture.Height;
+                    scale = (float)length / picture.Height;
                 }
-                int width = (int)Math.Round(picture.Width * s);
-                int height = (int)Math.Round(picture.Height * s);
+                int width = (int)Math.Round(picture.Width * scale);
+                int height = (int)Math.Round(picture.Height * scale);
 
                 using (Bitmap resized = new Bitmap(width, height))
                 {
