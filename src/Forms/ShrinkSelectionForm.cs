@@ -32,7 +32,7 @@ namespace DalroFen.Forms {
 		private System.Windows.Forms.Label qualityLabel;
 		private System.Windows.Forms.PictureBox resizeDimension;
 		private System.Windows.Forms.Button button4;
-		public int width;
+		public int length;
         public Dimension dimension;
         public string[] sourceFilenames;
 		
@@ -311,7 +311,7 @@ namespace DalroFen.Forms {
         /// </summary>
         public int GetTargetSize()
         {
-            return width;
+            return length;
         }
 
         public int GetQuality()
@@ -373,9 +373,9 @@ namespace DalroFen.Forms {
 				return;
 			}
 			try {
-				width= Int32.Parse(lengthInPixels.Text);
+				length = Int32.Parse(lengthInPixels.Text);
 				// Only negative numbers are rejected here.
-				if (width < 0) {
+				if (length < 0) {
                     MessageBox.Show("Error: Entered length " + lengthInPixels.Text + " is not a valid integer number.");
 					e.Cancel = true;
 					return;
