@@ -58,13 +58,6 @@ namespace DalroFen.Tests
             return server;
         }
 
-        static void WaitUntil(Func<bool> condition)
-        {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!condition() && DateTime.Now < end)
-                Thread.Sleep(10);
-        }
-
         [Fact]
         public void LoadsBothImagesAndTextsFromTheAdFile()
         {
@@ -75,9 +68,15 @@ namespace DalroFen.Tests
 
             AdLoader loader = new AdLoader();
             loader.StartLoading(url + "ads.txt");
-            WaitUntil(() => loader.adsLoaded);
-            loader.StopLoading();
-            server.Stop();
+            try
+            {
+                Helpers.PumpUntil(() => loader.adsLoaded);
+            }
+            finally
+            {
+                loader.StopLoading();
+                server.Stop();
+            }
 
             Assert.True(loader.adsLoaded);
             Assert.Equal("First ad", loader.ad1text);
@@ -99,9 +98,15 @@ namespace DalroFen.Tests
 
             AdLoader loader = new AdLoader();
             loader.StartLoading(url + "ads.txt");
-            WaitUntil(() => asked >= 10);
-            loader.StopLoading();
-            server.Stop();
+            try
+            {
+                Helpers.PumpUntil(() => asked >= 10);
+            }
+            finally
+            {
+                loader.StopLoading();
+                server.Stop();
+            }
 
             Assert.True(asked >= 10);
         }
